@@ -32,6 +32,20 @@ namespace velralio.Export2PDF
             {
                 return _mmExport;
             }
+            set
+            {
+                if (_mmExport != null)
+                {
+                    _mmExport.Click -= mmExport_Click;
+                    _mmExport.UpdateState -= mmExport_UpdateState;
+                }
+                _mmExport = value;
+                if (_mmExport != null)
+                {
+                    _mmExport.Click += mmExport_Click;
+                    _mmExport.UpdateState += mmExport_UpdateState;
+                }
+            }
         }
 
         public void OnBeginShutdown(ref Array custom)
