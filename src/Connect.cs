@@ -69,7 +69,10 @@ namespace velralio.Export2PDF
             modUtility.csTrace("Release objects");
             // Releases the command created in OnConnection; the host keeps a reference until this
             // runs.
-            System.Runtime.InteropServices.Marshal.ReleaseComObject(mmExport);
+            if (mmExport != null)
+            {
+                System.Runtime.InteropServices.Marshal.ReleaseComObject(mmExport);
+            }
             modUtility.mmApp = null;
             addInInstance = null;
 
