@@ -111,7 +111,7 @@ namespace velralio.Export2PDF
                 mmExport.SetDynamicMenu(MmDynamicMenu.mmMenuView, false);
 
             }
-            catch (Exception ex)
+            catch (Exception)
             {
             }
 
