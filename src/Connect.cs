@@ -176,8 +176,8 @@ namespace velralio.Export2PDF
             int nHeightPdf = (int)Math.Round(page.Height) - 2 * nPaddingY;
 
             // settings
-            bool nBorderShow = true;
-            bool nBorderRound = true;
+            bool bBorderShow = true;
+            bool bBorderRound = true;
 
             // calculate zoom factor
             double nZoomFactor;
@@ -215,9 +215,9 @@ namespace velralio.Export2PDF
 
             // The border sits 10 pt inside the page edge, within the 20 pt padding, so it never
             // overlaps the image.
-            if (nBorderShow)
+            if (bBorderShow)
             {
-                if (!nBorderRound)
+                if (!bBorderRound)
                 {
                     // squared border
                     xgraphics.DrawRectangle(
